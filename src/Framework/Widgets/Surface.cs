@@ -1,0 +1,41 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Framework.Structures;
+
+namespace Framework.Widgets {
+    public class Surface : Widget {
+        protected Rectangle mShape;
+
+        public static Surface CreateSurface(BoundingRect parentBounds, float fBorderWidth, out Surface useService) {
+            Surface background = new Surface(parentBounds, Color.Silver);
+
+            Vector2 innerMin = new Vector2(parentBounds.Min.X + fBorderWidth, parentBounds.Min.Y + fBorderWidth);
+            Vector2 innerMax = new Vector2(parentBounds.Max.X - fBorderWidth, parentBounds.Max.Y - fBorderWidth);
+
+            BoundingRect innerBounds = new BoundingRect(
+                Vector2.Zero,
+                innerMax - innerMin);
+            useService = new Surface(innerBounds, Color.Black);
+            useService.Transform = Matrix.CreateTranslation(Utils.MakeVector3(innerMin));
+            background.AddObject(useService);
+            return background;
+        }
+
+        public Surface(BoundingRect bounds, Color color)
+            : base(bounds) {
+            mShape = new Rectangle(bounds);
+            mShape.Color = color;
+        }
+
+        protected override void _Draw(GraphicsDevice device) {
+            mShape.Draw(device);
+        }
+
+        public override bool HasFocus(Vector2 vCursorPosition, FocusList vFocusObjects) {
+            return false;
+        }
+        public override float Layer {
+            get { return 1e-07f; }
+        }
+    };
+}

@@ -1,0 +1,14 @@
+namespace Framework.Structures
+{
+    struct Pair<T, U>
+    {
+        public T Fst;
+        public U Snd;
+
+        public Pair(T fst, U snd)
+        {
+            Fst = fst;
+            Snd = snd;
+        }
+    }
+}
