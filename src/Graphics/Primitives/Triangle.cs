@@ -4,16 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace Framework.Widgets
 {
-	// screen space interface
-	public interface ITriangle
-	{ 
-		Vector2 VertexLeft { get; set; }
-		Vector2 VertexTop { get; set; }
-		Vector2 VertexRight { get; set; }
-
-		Vector2 Position { get; set; }
-    }
-
     public class Triangle : BasicPolygon, ITriangle
 	{
 		public override Vector2 Position 

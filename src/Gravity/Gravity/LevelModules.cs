@@ -63,7 +63,7 @@ namespace Gravity
 			return new SuiteZipLink(new RingSuite(0.18f, 0.3f, uberCenter, secondaryorbits), RingSuite.RingGalaxyTolerance(0.285f, 0.3f, 8));
 		}
 
-		public static IZipLink Cyclone(Suite parts, Suite clouds, float centerSize, int particleCount, int cloudCount)
+		public static IZipLink Cyclone(Suite parts, Suite clouds, float centerSize = .9f, int particleCount = 20, int cloudCount = 2)
 		{
 			var suites = new List<Suite>();
 			for(int i = 0; i < particleCount; i++)

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Framework.Structures;
 using Framework.Widgets;
-using Framework.Utilities;
 
 namespace Gravity
 {

@@ -1,7 +1,7 @@
 using System;
-using Gravity.Framework.Graphics;
+using Framework.Graphics;
 using Microsoft.Xna.Framework;
-using Gravity.Framework.Widgets;
+using Framework.Widgets;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace Gravity
@@ -78,7 +78,7 @@ namespace Gravity
         {
             
         }
-        public void Draw(Gravity.Framework.Graphics.IRender cx)
+        public void Draw(Framework.Graphics.IRender cx)
         {
         }
         public void Transport(Transportation t)
