@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Gravity.Tests
+{
+    /// <summary>
+    /// Runs the game as Program.Main does and plays a script in its window, between frames:
+    /// the script waits for each condition that it yields before it goes on.
+    /// </summary>
+    class GameRun
+    {
+        public Form Window;
+
+        public static void Play(Func<GameRun, IEnumerable<Func<bool>>> script, double seconds = 60)
+        {
+            var run = new GameRun();
+            var clock = Stopwatch.StartNew();
+            IEnumerator<Func<bool>> steps = null;
+            Exception failure = null;
+            bool finished = false;
+
+            var timer = new Timer { Interval = 20 };
+            timer.Tick += (sender, e) =>
+            {
+                try
+                {
+                    if (clock.Elapsed.TotalSeconds > seconds)
+                        throw new TimeoutException(finished ? "the game did not end" : "a step was not reached in time");
+                    run.Window = run.Window ?? Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType() == typeof(Form));
+                    if (finished || run.Window == null)
+                        return;
+                    if (steps == null)
+                    {
+                        steps = script(run).GetEnumerator();
+                        finished = !steps.MoveNext();
+                    }
+                    while (!finished && steps.Current())
+                        finished = !steps.MoveNext();
+                }
+                catch (Exception ex)
+                {
+                    failure = failure ?? ex;
+                    MainGame.Instance.Exit();
+                }
+            };
+            timer.Start();
+            try
+            {
+                using (var game = new MainGame())
+                    game.Run();
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+            if (failure != null)
+                throw new Exception("The script failed", failure);
+            Assert.True(finished, "The game ended before its script did");
+        }
+
+        public void Press(Keys key)
+        {
+            Hold(key);
+            Release(key);
+        }
+
+        public void Hold(Keys key)
+        {
+            Raise("OnKeyDown", new KeyEventArgs(key));
+        }
+
+        public void Release(Keys key)
+        {
+            Raise("OnKeyUp", new KeyEventArgs(key));
+        }
+
+        public void MoveMouse(int x, int y)
+        {
+            Raise("OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, x, y, 0));
+        }
+
+        public void Click(MouseButtons button)
+        {
+            Hold(button);
+            Release(button);
+        }
+
+        public void Hold(MouseButtons button)
+        {
+            Raise("OnMouseDown", new MouseEventArgs(button, 1, 0, 0, 0));
+        }
+
+        public void Release(MouseButtons button)
+        {
+            Raise("OnMouseUp", new MouseEventArgs(button, 1, 0, 0, 0));
+        }
+
+        void Raise(string handler, EventArgs args)
+        {
+            typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Window, new object[] { args });
+        }
+    }
+}
