@@ -65,6 +65,13 @@ namespace Gravity.Tests
             Assert.True(finished, "The game ended before its script did");
         }
 
+        /// <summary>A condition that holds once the given time has passed since it was first asked.</summary>
+        public static Func<bool> After(double seconds)
+        {
+            Stopwatch clock = null;
+            return () => (clock = clock ?? Stopwatch.StartNew()).Elapsed.TotalSeconds >= seconds;
+        }
+
         public void Press(Keys key)
         {
             Hold(key);
