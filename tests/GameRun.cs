@@ -25,6 +25,7 @@ namespace Gravity.Tests
             IEnumerator<Func<bool>> steps = null;
             Exception failure = null;
             bool finished = false;
+            int step = 0;
 
             var timer = new Timer { Interval = 20 };
             timer.Tick += (sender, e) =>
@@ -32,9 +33,13 @@ namespace Gravity.Tests
                 try
                 {
                     if (clock.Elapsed.TotalSeconds > seconds)
-                        throw new TimeoutException(finished ? "the game did not end" : "a step was not reached in time");
-                    run.Window = run.Window ?? Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType() == typeof(Form));
-                    if (finished || run.Window == null)
+                        throw new TimeoutException(finished ? "the game did not end" : "step " + step + " was not reached in time");
+                    if (run.Window == null)
+                    {
+                        run.Window = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType() == typeof(Form));
+                        return;
+                    }
+                    if (finished)
                         return;
                     if (steps == null)
                     {
@@ -42,7 +47,10 @@ namespace Gravity.Tests
                         finished = !steps.MoveNext();
                     }
                     while (!finished && steps.Current())
+                    {
                         finished = !steps.MoveNext();
+                        step++;
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -90,6 +98,7 @@ namespace Gravity.Tests
 
         public void MoveMouse(int x, int y)
         {
+            Cursor.Position = Window.PointToScreen(new System.Drawing.Point(x, y));
             Raise("OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, x, y, 0));
         }
 

@@ -435,6 +435,7 @@ namespace Gravity
             var newBranch = FrameBranch.New(this);
             left = newBranch;
             right = frame;
+            Recache();
             CheckSwaps();
         }
         private void Recache()

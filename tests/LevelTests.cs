@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Media;
+using Xunit;
+
+namespace Gravity.Tests
+{
+    public class LevelTests
+    {
+        static Playertoid Player { get { return GameState.Player; } }
+
+        static void StartLevel()
+        {
+            MainGame.Instance.CurrentMode = new OpeningTitlesMode();
+            MainGame.Instance.CurrentMode = new LevelMode(new LevelTestGalaxy());
+        }
+
+        [Fact]
+        public void TheLevelStartsWithThePlayerInTheUniverseTheCameraOnItAndTheAsteroidsUnfolding()
+        {
+            GameRun.Play(Setup);
+        }
+
+        IEnumerable<Func<bool>> Setup(GameRun run)
+        {
+            yield return () => MainGame.Instance.CurrentMode is ControllerMapMode;
+            StartLevel();
+            Assert.True(GameState.KnownUniverse.ContainsParticle(Player));
+            Assert.Equal(Player.Size / Tweak.ZoomFactor, CosmosCamera.Zoom, 3);
+            Assert.Equal(1, GameState.KnownUniverse.Statistics.Count);
+            Assert.Equal(MediaState.Stopped, MediaPlayer.State);
+            yield return () => GameState.KnownUniverse.Statistics.Count > 60;
+            Assert.True(GameState.KnownUniverse.ContainsParticle(Player));
+            Assert.Equal(MediaState.Playing, MediaPlayer.State);
+            run.Press(Keys.Escape);
+        }
+
+        [Fact]
+        public void TheLeftButtonThrustsTowardTheCursorAndTheRightButtonEjectsARockTheOtherWay()
+        {
+            GameRun.Play(Control);
+        }
+
+        IEnumerable<Func<bool>> Control(GameRun run)
+        {
+            yield return () => MainGame.Instance.CurrentMode is ControllerMapMode;
+            StartLevel();
+            yield return () => GameState.KnownUniverse.Statistics.Count > 60;
+            run.MoveMouse(run.Window.ClientSize.Width / 2 + 300, run.Window.ClientSize.Height / 2);
+            yield return GameRun.After(0.1);
+
+            run.Hold(MouseButtons.Left);
+            yield return () => Player.thrust == Vector2.UnitX;
+            var cues = (List<Cue>)typeof(Sound).GetField("instances", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Assert.True(cues.Count(c => c.IsPlaying) >= 3, "the thrust cues play");
+            run.Release(MouseButtons.Left);
+            yield return () => Player.thrust == Vector2.Zero;
+
+            var before = new HashSet<IParticle>(GameState.KnownUniverse.Particles);
+            RockParticle ejected = null;
+            run.Click(MouseButtons.Right);
+            yield return () => (ejected = GameState.KnownUniverse.Particles.OfType<RockParticle>()
+                .FirstOrDefault(r => !before.Contains(r) && Math.Abs(r.Mass / Player.Mass - 1f / 7) < 1e-3f)) != null;
+            Assert.True(ejected.Position.X < Player.Position.X, "the rock leaves behind the player " + ejected.Position + " " + Player.Position + " v " + ejected.Velocity + " " + Player.Velocity + " size " + Player.Size + " " + ejected.Size);
+            Assert.True(ejected.Velocity.X < Player.Velocity.X, "the rock moves away from the player " + ejected.Position + " " + Player.Position + " v " + ejected.Velocity + " " + Player.Velocity + " size " + Player.Size + " " + ejected.Size);
+            run.Press(Keys.Escape);
+        }
+
+        [Fact]
+        public void IdiotModeRotatesTheControls()
+        {
+            try
+            {
+                Tweak.IdiotMode = 1;
+                GameRun.Play(Idiot);
+            }
+            finally
+            {
+                Tweak.IdiotMode = 0;
+            }
+        }
+
+        IEnumerable<Func<bool>> Idiot(GameRun run)
+        {
+            yield return () => MainGame.Instance.CurrentMode is ControllerMapMode;
+            MainGame.Instance.CurrentMode = new OpeningTitlesMode();
+            GameState.Random = new Random(7);
+            MainGame.Instance.CurrentMode = new LevelMode(new LevelTestGalaxy());
+            run.MoveMouse(run.Window.ClientSize.Width / 2 + 300, run.Window.ClientSize.Height / 2);
+            yield return GameRun.After(0.1);
+            run.Hold(MouseButtons.Left);
+            yield return () => Player.thrust != Vector2.Zero;
+            Assert.Equal(1, Player.thrust.Length(), 3);
+            Assert.True(Player.thrust.X < 0.99f, "thrust " + Player.thrust + " idiot " + Tweak.IdiotMode + " theta " + typeof(LevelMode).GetField("idiotTheta", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MainGame.Instance.CurrentMode));
+            run.Release(MouseButtons.Left);
+            run.Press(Keys.Escape);
+        }
+    }
+}
