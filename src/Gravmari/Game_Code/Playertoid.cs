@@ -211,12 +211,12 @@ namespace Gravity
                 {
                     AbsorbDense(other);
                 }
-                else if (dist < other.Size + Tweak.PlayerCoreSize * Size)
-                    ParticleBase.BounceCollide(Tweak.PlayerElasticityCoefficient, this, other);
                 else if (dist + Size < other.Size && !dead)
                 {
                     Death(true);
                 }
+                else if (dist < other.Size + Tweak.PlayerCoreSize * Size)
+                    ParticleBase.BounceCollide(Tweak.PlayerElasticityCoefficient, this, other);
             }
             if (other is SolarGasParticle && !dead && dist + other.MaxSize < size)
             {
