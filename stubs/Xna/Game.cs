@@ -99,7 +99,7 @@ namespace Microsoft.Xna.Framework
         public void Run()
         {
             exiting = false;
-            form = new Form { Text = AppDomain.CurrentDomain.FriendlyName, StartPosition = FormStartPosition.Manual };
+            form = new Form { Text = AppDomain.CurrentDomain.FriendlyName, StartPosition = FormStartPosition.Manual, BackColor = System.Drawing.Color.Black };
             form.FormClosed += (s, e) => exiting = true;
             form.KeyDown += (s, e) => Keyboard.Pressed.Press((XnaKeys)e.KeyValue);
             form.KeyUp += (s, e) => Keyboard.Pressed.Release((XnaKeys)e.KeyValue);
