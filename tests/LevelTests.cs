@@ -66,8 +66,8 @@ namespace Gravity.Tests
             run.Click(MouseButtons.Right);
             yield return () => (ejected = GameState.KnownUniverse.Particles.OfType<RockParticle>()
                 .FirstOrDefault(r => !before.Contains(r) && Math.Abs(r.Mass / Player.Mass - 1f / 7) < 1e-3f)) != null;
-            Assert.True(ejected.Position.X < Player.Position.X, "the rock leaves behind the player " + ejected.Position + " " + Player.Position + " v " + ejected.Velocity + " " + Player.Velocity + " size " + Player.Size + " " + ejected.Size);
-            Assert.True(ejected.Velocity.X < Player.Velocity.X, "the rock moves away from the player " + ejected.Position + " " + Player.Position + " v " + ejected.Velocity + " " + Player.Velocity + " size " + Player.Size + " " + ejected.Size);
+            Assert.True(ejected.Position.X < Player.Position.X, "the rock leaves behind the player");
+            Assert.True(ejected.Velocity.X < Player.Velocity.X, "the rock moves away from the player");
             run.Press(Keys.Escape);
         }
 
@@ -96,7 +96,7 @@ namespace Gravity.Tests
             run.Hold(MouseButtons.Left);
             yield return () => Player.thrust != Vector2.Zero;
             Assert.Equal(1, Player.thrust.Length(), 3);
-            Assert.True(Player.thrust.X < 0.99f, "thrust " + Player.thrust + " idiot " + Tweak.IdiotMode + " theta " + typeof(LevelMode).GetField("idiotTheta", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MainGame.Instance.CurrentMode));
+            Assert.True(Player.thrust.X < 0.99f, "the thrust is turned away from the cursor");
             run.Release(MouseButtons.Left);
             run.Press(Keys.Escape);
         }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
-    public enum ClearOptions { Target = 1, DepthBuffer = 2, Stencil = 4 }
+    public enum ClearOptions { Target = 1, DepthBuffer = 2 }
     public enum PrimitiveType { LineStrip, TriangleList, TriangleStrip, TriangleFan }
     public enum CullMode { None }
     public enum CompareFunction { Greater, GreaterEqual }
@@ -111,7 +111,7 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class GraphicsDevice
     {
-        public GraphicsDevice()
+        internal GraphicsDevice()
         {
             PresentationParameters = new PresentationParameters();
             RenderState = new RenderState();
@@ -203,32 +203,18 @@ namespace Microsoft.Xna.Framework.Graphics
         public readonly List<EffectPass> Passes = new List<EffectPass> { new EffectPass() };
     }
 
-    public class EffectParameterCollection
+    /// <summary>An effect's parameters or techniques by name, made when first asked for.</summary>
+    public class EffectCollection<T> where T : new()
     {
-        Dictionary<string, EffectParameter> parameters = new Dictionary<string, EffectParameter>();
+        Dictionary<string, T> items = new Dictionary<string, T>();
 
-        public EffectParameter this[string name]
+        public T this[string name]
         {
             get
             {
-                if (!parameters.ContainsKey(name))
-                    parameters[name] = new EffectParameter();
-                return parameters[name];
-            }
-        }
-    }
-
-    public class EffectTechniqueCollection
-    {
-        Dictionary<string, EffectTechnique> techniques = new Dictionary<string, EffectTechnique>();
-
-        public EffectTechnique this[string name]
-        {
-            get
-            {
-                if (!techniques.ContainsKey(name))
-                    techniques[name] = new EffectTechnique();
-                return techniques[name];
+                if (!items.ContainsKey(name))
+                    items[name] = new T();
+                return items[name];
             }
         }
     }
@@ -238,13 +224,13 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         internal Effect()
         {
-            Parameters = new EffectParameterCollection();
-            Techniques = new EffectTechniqueCollection();
+            Parameters = new EffectCollection<EffectParameter>();
+            Techniques = new EffectCollection<EffectTechnique>();
             CurrentTechnique = Techniques["Default"];
         }
 
-        public EffectParameterCollection Parameters { get; private set; }
-        public EffectTechniqueCollection Techniques { get; private set; }
+        public EffectCollection<EffectParameter> Parameters { get; private set; }
+        public EffectCollection<EffectTechnique> Techniques { get; private set; }
         public EffectTechnique CurrentTechnique { get; set; }
         public void Begin() { }
         public void End() { }
