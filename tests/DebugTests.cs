@@ -61,8 +61,7 @@ namespace Gravity.Tests
             Assert.Equal(1, Tweak.IdiotMode);
             Tweak.IdiotMode = 0;
 
-            MainGame.Instance.CurrentMode = new OpeningTitlesMode();
-            MainGame.Instance.CurrentMode = new LevelMode(new LevelTestGalaxy());
+            GameRun.StartLevel();
             var monitor = GameState.MonitorPanel;
             yield return () => Lines(monitor).Length >= 3;
             Assert.True(monitor.Visible);

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Microsoft.Xna.Framework.Audio;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -71,6 +72,27 @@ namespace Gravity.Tests
             if (failure != null)
                 throw new Exception("The script failed", failure);
             Assert.True(finished, "The game ended before its script did");
+        }
+
+        /// <summary>Goes from the titles into a new level, as the splash screen does.</summary>
+        public static void StartLevel()
+        {
+            MainGame.Instance.CurrentMode = new OpeningTitlesMode();
+            MainGame.Instance.CurrentMode = new LevelMode(new LevelTestGalaxy());
+        }
+
+        /// <summary>Waits for the controller map, starts the level and waits for its first galaxies.</summary>
+        public static IEnumerable<Func<bool>> InLevel()
+        {
+            yield return () => MainGame.Instance.CurrentMode is ControllerMapMode;
+            StartLevel();
+            yield return () => GameState.KnownUniverse.Statistics.Count > 60;
+        }
+
+        /// <summary>The cues that Sound keeps.</summary>
+        public static List<Cue> Cues
+        {
+            get { return (List<Cue>)typeof(Sound).GetField("instances", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null); }
         }
 
         /// <summary>A condition that holds once the given time has passed since it was first asked.</summary>

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Media;
 using Xunit;
 
@@ -13,12 +11,6 @@ namespace Gravity.Tests
     public class LevelTests
     {
         static Playertoid Player { get { return GameState.Player; } }
-
-        static void StartLevel()
-        {
-            MainGame.Instance.CurrentMode = new OpeningTitlesMode();
-            MainGame.Instance.CurrentMode = new LevelMode(new LevelTestGalaxy());
-        }
 
         [Fact]
         public void TheLevelStartsWithThePlayerInTheUniverseTheCameraOnItAndTheAsteroidsUnfolding()
@@ -29,7 +21,7 @@ namespace Gravity.Tests
         IEnumerable<Func<bool>> Setup(GameRun run)
         {
             yield return () => MainGame.Instance.CurrentMode is ControllerMapMode;
-            StartLevel();
+            GameRun.StartLevel();
             Assert.True(GameState.KnownUniverse.ContainsParticle(Player));
             Assert.Equal(Player.Size / Tweak.ZoomFactor, CosmosCamera.Zoom, 3);
             Assert.Equal(1, GameState.KnownUniverse.Statistics.Count);
@@ -48,16 +40,14 @@ namespace Gravity.Tests
 
         IEnumerable<Func<bool>> Control(GameRun run)
         {
-            yield return () => MainGame.Instance.CurrentMode is ControllerMapMode;
-            StartLevel();
-            yield return () => GameState.KnownUniverse.Statistics.Count > 60;
+            foreach (var step in GameRun.InLevel())
+                yield return step;
             run.MoveMouse(run.Window.ClientSize.Width / 2 + 300, run.Window.ClientSize.Height / 2);
             yield return GameRun.After(0.1);
 
             run.Hold(MouseButtons.Left);
             yield return () => Player.thrust == Vector2.UnitX;
-            var cues = (List<Cue>)typeof(Sound).GetField("instances", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-            Assert.True(cues.Count(c => c.IsPlaying) >= 3, "the thrust cues play");
+            Assert.True(GameRun.Cues.Count(c => c.IsPlaying) >= 3, "the thrust cues play");
             run.Release(MouseButtons.Left);
             yield return () => Player.thrust == Vector2.Zero;
 

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Media;
 using Xunit;
 
@@ -13,19 +11,6 @@ namespace Gravity.Tests
     public class ModeTests
     {
         static GameMode Mode { get { return MainGame.Instance.CurrentMode; } }
-
-        static List<Cue> Cues
-        {
-            get { return (List<Cue>)typeof(Sound).GetField("instances", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null); }
-        }
-
-        static IEnumerable<Func<bool>> InLevel()
-        {
-            yield return () => Mode is ControllerMapMode;
-            MainGame.Instance.CurrentMode = new OpeningTitlesMode();
-            MainGame.Instance.CurrentMode = new LevelMode(new LevelTestGalaxy());
-            yield return () => GameState.KnownUniverse.Statistics.Count > 60;
-        }
 
         static void Run(GameMode mode, int frames)
         {
@@ -42,10 +27,10 @@ namespace Gravity.Tests
 
         IEnumerable<Func<bool>> Pause(GameRun run)
         {
-            foreach (var step in InLevel())
+            foreach (var step in GameRun.InLevel())
                 yield return step;
             var level = Mode;
-            var overdrive = Cues[0];
+            var overdrive = GameRun.Cues[0];
             Assert.True(overdrive.IsPlaying);
 
             run.Press(Keys.P);
@@ -73,7 +58,7 @@ namespace Gravity.Tests
 
         IEnumerable<Func<bool>> Back(GameRun run)
         {
-            foreach (var step in InLevel())
+            foreach (var step in GameRun.InLevel())
                 yield return step;
             var universe = GameState.KnownUniverse;
 
@@ -93,7 +78,7 @@ namespace Gravity.Tests
 
         IEnumerable<Func<bool>> GameOver(GameRun run)
         {
-            foreach (var step in InLevel())
+            foreach (var step in GameRun.InLevel())
                 yield return step;
 
             GameState.Player.Death(true);
@@ -112,7 +97,7 @@ namespace Gravity.Tests
 
         IEnumerable<Func<bool>> SkipGameOver(GameRun run)
         {
-            foreach (var step in InLevel())
+            foreach (var step in GameRun.InLevel())
                 yield return step;
 
             GameState.Player.Death(true);
@@ -184,7 +169,7 @@ namespace Gravity.Tests
 
         IEnumerable<Func<bool>> SkipCredits(GameRun run)
         {
-            foreach (var step in InLevel())
+            foreach (var step in GameRun.InLevel())
                 yield return step;
             MainGame.Instance.CurrentMode = new CreditsMode();
 
