@@ -90,7 +90,8 @@ namespace Gravity
                 MouseState state = input.Mouse.State;
                 direction = new Vector2(state.X / (float)pm.BackBufferWidth - 0.5f, 
                                         input.Mouse.State.Y / (float)pm.BackBufferHeight - 0.5f);
-                direction.Normalize();
+                if (direction != Vector2.Zero)
+                    direction.Normalize();
                 direction *= 4;
             }
 

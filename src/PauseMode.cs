@@ -54,7 +54,7 @@ namespace Gravity
                 MediaPlayer.Pause();
             }
 
-            MediaPlayer.Volume = 1f - fade;
+            MediaPlayer.Volume = MathHelper.Clamp(1f - fade, 0f, 1f);
 
             if (resume)
             {
@@ -67,6 +67,7 @@ namespace Gravity
                 }
                 else
                 {
+                    Sound.Pause();
                     fadedir = 1f;
                 }
             }

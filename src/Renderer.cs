@@ -96,8 +96,8 @@ namespace Gravity
                 Viewport m = Viewport;
                 m.X = 0;
                 m.Y = 0;
-                m.Width = mDevice.DisplayMode.Width;
-                m.Height = mDevice.DisplayMode.Height;
+                m.Width = mDevice.PresentationParameters.BackBufferWidth;
+                m.Height = mDevice.PresentationParameters.BackBufferHeight;
                 return m;
             }
         }
@@ -105,8 +105,8 @@ namespace Gravity
         public bool ValidViewport(Viewport viewport)
         {
             if (viewport.X < 0 || viewport.Y < 0 ||
-                viewport.X + viewport.Width > mDevice.DisplayMode.Width ||
-                viewport.Y + viewport.Height > mDevice.DisplayMode.Height)
+                viewport.X + viewport.Width > mDevice.PresentationParameters.BackBufferWidth ||
+                viewport.Y + viewport.Height > mDevice.PresentationParameters.BackBufferHeight)
                 return false;
             return true;
         }

@@ -42,6 +42,14 @@ namespace Gravity.Tests
         {
             foreach (var step in GameRun.InLevel())
                 yield return step;
+            run.MoveMouse(run.Window.ClientSize.Width / 2, run.Window.ClientSize.Height / 2);
+            run.Hold(MouseButtons.Left);
+            run.Click(MouseButtons.Right);
+            yield return GameRun.After(0.2);
+            Assert.Equal(Vector2.Zero, Player.thrust);
+            Assert.False(float.IsNaN(Player.Velocity.X), "the cursor at the centre gives no direction");
+            run.Release(MouseButtons.Left);
+
             run.MoveMouse(run.Window.ClientSize.Width / 2 + 300, run.Window.ClientSize.Height / 2);
             yield return GameRun.After(0.1);
 

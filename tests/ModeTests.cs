@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Media;
@@ -143,6 +144,22 @@ namespace Gravity.Tests
             Assert.IsType<EndGameMode>(Mode);
             GameState.Player.Death(true);
             Assert.IsType<EndGameMode>(Mode);
+        }
+
+        [Fact]
+        public void ThePlayerInItsWinStateExplodesOnceWhenAStarOverheatsIt()
+        {
+            var universe = Universe.Start(1, 1);
+            universe.Add(StarParticle.New(Universe.At(1.2f, 0), 1, 1));
+            GameState.Player.SetWinState();
+            var effects = (Dictionary<IEffectParticle, bool>)typeof(KnownUniverse)
+                .GetField("particleEffects", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameState.KnownUniverse);
+
+            for (int i = 0; i < 300 && !effects.Keys.Any(e => e is ExplosionParticle); i++)
+                universe.Step(1);
+            universe.Step(2);
+
+            Assert.Equal(250, effects.Keys.Count(e => e is ExplosionParticle));
         }
 
         [Fact]

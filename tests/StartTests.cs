@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Forms;
+using Framework.Structures;
+using Framework.Widgets;
+using Microsoft.Xna.Framework;
 using Xunit;
 
 namespace Gravity.Tests
@@ -29,6 +32,42 @@ namespace Gravity.Tests
             Assert.NotNull(MainGame._Renderer);
 
             run.Press(Keys.Escape);
+        }
+
+        [Fact]
+        public void AWindowedGameDrawsIntoItsBackBufferNotTheWholeDisplay()
+        {
+            try
+            {
+                Config.ScreenWidth = 400;
+                Config.ScreenHeight = 300;
+                Config.FullScreen = false;
+                GameRun.Play(Windowed);
+            }
+            finally
+            {
+                Config.ScreenWidth = Config.ScreenHeight = 0;
+                Config.FullScreen = true;
+            }
+        }
+
+        IEnumerable<Func<bool>> Windowed(GameRun run)
+        {
+            yield return () => MainGame.Instance.CurrentMode is ControllerMapMode;
+            yield return GameRun.After(0.1);
+            var viewport = MainGame.Instance.GraphicsDevice.Viewport;
+            Assert.Equal(new[] { 400, 300 }, new[] { viewport.Width, viewport.Height });
+            run.Press(Keys.Escape);
+        }
+
+        [Fact]
+        public void AWorldsCameraViewsFromItsPositionAndTheWorldHasFocusOverAllItsBounds()
+        {
+            var world = new World { Bounds = new BoundingRect(Vector2.Zero, new Vector2(2, 2)) };
+            world.Camera.Position = new Vector2(3, 4);
+
+            Assert.Equal(Vector2.Zero, Vector2.Transform(new Vector2(3, 4), world.Camera.ViewMatrix));
+            Assert.True(world.HasFocus(new Vector2(1.5f, 1.5f), new FocusList()));
         }
     }
 }

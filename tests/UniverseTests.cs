@@ -33,6 +33,17 @@ namespace Gravity.Tests
         }
 
         [Fact]
+        public void TheFieldInsideABodyExtrapolatesToTheFieldSampledThere()
+        {
+            var source = new Vector2(1, 2);
+            var offset = new Vector2(0.3f, -0.1f);
+
+            var extrapolated = GField.InternalFieldAt(1, 2, source, Vector2.Zero).AtOffset(offset);
+
+            Assert.True((GField.InternalFieldAt(1, 2, source, offset).V - extrapolated).Length() < 1e-5f);
+        }
+
+        [Fact]
         public void ThePlayerAbsorbsWhatFitsInsideIt()
         {
             var universe = Universe.Start(1, 1);
@@ -130,14 +141,16 @@ namespace Gravity.Tests
 
             CosmosCamera.Position = thunk.Position;
             int triggered = 0;
-            foreach (var p in new ThunkSuite(new RockSuite(1, ParticleTypeVisuals.AsteroidVisualStrategy), () => triggered++)
+            var rocks = new RockSuite(1, ParticleTypeVisuals.AsteroidVisualStrategy);
+            foreach (var p in new ThunkSuite(rocks, () => triggered++)
                 .InstantiateAndTransport(new Transportation(0.1f, thunk.Position, Vector2.Zero)))
                 GameState.KnownUniverse.AddParticle(p);
+            universe.Add(SizeSwitchThunk.New(10, rocks, rocks, 0.1f, Universe.At(201, 0), () => triggered++));
             universe.Step(1);
 
             Assert.True(crowd.All(Contains));
             Assert.Equal(201, crowd[1].Position.X, 3);
-            Assert.Equal(1, triggered);
+            Assert.Equal(2, triggered);
             Assert.DoesNotContain(GameState.KnownUniverse.Particles, p => p is Thunk);
         }
 

@@ -30,7 +30,7 @@ namespace Framework.Widgets
 				if ( mIsViewMatrixDirty )
 				{
 					Matrix m = Matrix.CreateTranslation( Utils.MakeVector3( Position ) );
-					Matrix.Invert( m );
+					m = Matrix.Invert( m );
 					mCachedViewMatrix = m * Utils.CreateScaleMatrix( Scale );
 					mIsViewMatrixDirty = false;
 				}

@@ -88,9 +88,9 @@ namespace Framework.Widgets
 		protected override bool HasFocusInternal( Vector2 vInternalCursorPosition, FocusList vFocusObjects )
 		{
 			Vector2 vOffset = new Vector2( ( Bounds.Max.X - Bounds.Min.X ) * 0.5f, ( Bounds.Max.Y - Bounds.Min.Y ) * 0.5f );
-			vInternalCursorPosition.X = vInternalCursorPosition.X * ( Bounds.Max.X - Bounds.Min.X );
-			vInternalCursorPosition.Y = vInternalCursorPosition.Y * ( Bounds.Max.Y - Bounds.Min.Y );
-			mCursorPosition = Vector2.Transform( vInternalCursorPosition - vOffset, Matrix.Invert( mCamera.ViewMatrix ) );
+			Vector2 vWorldCursorPosition = new Vector2( vInternalCursorPosition.X * ( Bounds.Max.X - Bounds.Min.X ),
+			                                            vInternalCursorPosition.Y * ( Bounds.Max.Y - Bounds.Min.Y ) );
+			mCursorPosition = Vector2.Transform( vWorldCursorPosition - vOffset, Matrix.Invert( mCamera.ViewMatrix ) );
 
 			bool b = base.HasFocusInternal( mCursorPosition, vFocusObjects );
 

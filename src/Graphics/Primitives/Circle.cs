@@ -103,7 +103,7 @@ namespace Framework.Widgets
         {
             get 
             {
-                return mVertices[ 0 ].Color;
+                return mVertices[ 1 ].Color;
             }
 
             set

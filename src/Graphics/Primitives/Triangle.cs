@@ -28,7 +28,7 @@ namespace Framework.Widgets
 			{
 				mVertices[ 0 ].Color = value;
 				mVertices[ 1 ].Color = value;
-				mVertices[ 2 ].Color = new Color( value.R, (byte)((value.G + 128) / 2), value.B );
+				mVertices[ 2 ].Color = value;
 			}
 		}
 

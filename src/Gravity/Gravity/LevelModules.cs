@@ -39,7 +39,8 @@ namespace Gravity
 			for(int j = 0; j < 6; j++)
 			{
 				var ringlist = new List<Suite>();
-				for(int i = 0; i < GameState.RandRange(3, 6); i++)
+				int count = GameState.RandRange(3, 6);
+				for(int i = 0; i < count; i++)
 				{
 					ringlist.Add(new ScaleSuite(GameState.QuadraticRandRange(0.5f, 0.9f), rings));
 				}

@@ -46,7 +46,7 @@ namespace Gravity
 
 			if(Cursor >= Pool.Count)
 			{
-				tmp = Pool.Capacity * 2;
+				tmp = Math.Max(1, Pool.Capacity * 2);
 				Resize(tmp);
 			}
 

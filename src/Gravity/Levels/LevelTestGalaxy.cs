@@ -221,7 +221,8 @@ namespace Gravity
                         for (int j = 0; j < 6; j++)
                         {
                             List<Suite> innerRs = new List<Suite>();
-                            for (int k = 0; k < GameState.RandRange(3, 6); k++)
+                            int innerCount = GameState.RandRange(3, 6);
+                            for (int k = 0; k < innerCount; k++)
                             {
                                 if (GameState.RandRange(0f, 1f) < 0.2f)
                                 {

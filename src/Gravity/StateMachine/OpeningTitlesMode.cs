@@ -98,6 +98,8 @@ namespace Gravity
 					view.Height / 2, view.Height / 2), new Color(1, 1, 1, dim));
 
 			spriteBatch.End();
+
+			renderContext.WorldMatrix = temp;
 		}
 
 		/// <summary>

@@ -247,8 +247,8 @@ namespace Gravity
                     MainGame.Instance.CurrentMode = new GameOverMode(MainGame.Instance.CurrentMode);
                 }
                 fuel = 0;
-                hotness = 0;
             }
+            hotness = 0;
         }
 
         Cue GetAbsorbCue(IParticle p)

@@ -125,11 +125,13 @@ namespace Gravity {
             }
         }
         private void AddParticlesInsideUnsafe(IEnumerable<IParticle> ps) {
+            stats = null;
             foreach (var p in ps) { particles[p] = true; }
             sim.AddInside(ps);
         }
         public void AddParticlesOutside(IEnumerable<IParticle> ps) {
             if (safe) {
+                stats = null;
                 var realPS = new List<IParticle>(ps);
                 foreach (var p in realPS) { particles[p] = true; }
                 sim.AddOutside(realPS);

@@ -33,6 +33,7 @@ namespace Gravity {
             if (cymbals != null)
                 cymbals.Stop(AudioStopOptions.Immediate);
             cymbals = null;
+            waitingForPlanets = waitingForStars = waitingForCredits = false;
 
             state = State.Boot;
             MediaPlayer.Stop();

@@ -224,7 +224,7 @@ namespace Gravity
               // blue water planets
               PlanetVisualStrategy(new Vector3((0.1f), (0.1f), 0.9f), new Vector3((0.1f), (0.55f), (0.1f)), new Vector3((0.63f), (0.63f), (0.93f))),
               // brown planets
-              PlanetVisualStrategy(new Vector3((7f), (0.03f), (0.08f)), new Vector3((0.6f), (0.3f), (0.2f)), new Vector3((0.9f), (0.5f), (0.5f))),
+              PlanetVisualStrategy(new Vector3((0.7f), (0.03f), (0.08f)), new Vector3((0.6f), (0.3f), (0.2f)), new Vector3((0.9f), (0.5f), (0.5f))),
               // champignon planets
               PlanetVisualStrategy(new Vector3((0.4f), (0.2f), (0.02f)), new Vector3((0.4f), (0.2f), (0.14f)), new Vector3((0.8f), (0.8f), (0.7f))),
               // alien green planets
@@ -234,7 +234,7 @@ namespace Gravity
               // deep blue planets
               PlanetVisualStrategy(new Vector3((0.1f), (0.1f), 0.9f), new Vector3((0.5f), (0.5f), (0.9f)), new Vector3((0.63f), (0.63f), (0.93f))),
               // yellow red grey planets
-              PlanetVisualStrategy(new Vector3((0.2f), (1f), 9.0f), new Vector3((0.9f), (0.8f), (0.4f)), new Vector3((0.5f), (0.1f), (0.3f))),
+              PlanetVisualStrategy(new Vector3((0.2f), (1f), 0.9f), new Vector3((0.9f), (0.8f), (0.4f)), new Vector3((0.5f), (0.1f), (0.3f))),
               // yellow grey planets
               PlanetVisualStrategy(new Vector3((0.7f), (0.7f), 0.1f), new Vector3(1.0f, 1.0f, 1.0f), new Vector3(0.5f, 0.5f, 0.5f))
             );

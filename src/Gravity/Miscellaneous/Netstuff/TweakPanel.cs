@@ -41,7 +41,9 @@ namespace Gravity
                     string value = fieldinfo.GetValue(null).ToString();
                     Action<string> setter = delegate(string inp)
                     {
-                        fieldinfo.SetValue(null, Single.Parse(inp));
+                        float parsed;
+                        if (Single.TryParse(inp, out parsed))
+                            fieldinfo.SetValue(null, parsed);
                     };
                     this.AddPanel(label, value, setter);
                 }
@@ -51,7 +53,9 @@ namespace Gravity
                     string value = fieldinfo.GetValue(null).ToString();
                     Action<string> setter = delegate(string inp)
                     {
-                        fieldinfo.SetValue(null, Int32.Parse(inp));
+                        int parsed;
+                        if (Int32.TryParse(inp, out parsed))
+                            fieldinfo.SetValue(null, parsed);
                     };
                     this.AddPanel(label, value, setter);
                 }

@@ -51,7 +51,7 @@ namespace Gravity {
             float commonTerm = (float)Math.PI * G * sourceDensity;
             return new GField() {
                 V = commonTerm * offset,
-                DV = new Matrix2(commonTerm, 0, 0, commonTerm)
+                DV = new Matrix2(-commonTerm, 0, 0, -commonTerm)
             };
         }
     }

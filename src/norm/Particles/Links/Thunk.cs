@@ -66,7 +66,7 @@ namespace Gravity
         float scalar;
         InertialFrame rf;
         GField field;
-        Action trigger;
+        protected Action trigger;
         #endregion
 
         #region Particle Implementation
@@ -162,6 +162,10 @@ namespace Gravity
 
                 // Delete this so it can't be retriggered
                 GameState.KnownUniverse.RemoveParticle(this);
+
+                // Invoke any action on destruction
+                if (trigger != null)
+                    trigger();
             }
             else
             {
