@@ -36,8 +36,8 @@ namespace Gravity
             newobj.alphavel = -1 / fadeOutTime;
             newobj.disp = frame.Position - target.Position;
 
-            newobj.frag = Fragment.New(Techniques.SolarGasParticles.Acquire(), new Color(color), theta: GameState.RandRange(0, (float)Math.PI * 2),
-                z_layering: 0);
+            newobj.frag = Fragment.New(Techniques.SolarGasParticles.Acquire(), new Color(color), rotation: GameState.RandRange(0, (float)Math.PI * 2),
+                rotationSpeed: 0);
             newobj.target = target;
 
             return newobj;

@@ -78,13 +78,13 @@ namespace Gravity
 
         static Factory<Fragment> Factory = new Factory<Fragment>(MemoryPoolSizes.Fragment, () => { return new Fragment(); });
 
-        public static Fragment New(TechniquePool.PoolQuad visual, Color color, float theta, float z_layering)
+        public static Fragment New(TechniquePool.PoolQuad visual, Color color, float rotation, float rotationSpeed)
         {
             var res = Factory.Create();
 
             res.ObjectInit();
-            res.rot = theta;
-            res.rotSpeed = z_layering;
+            res.rot = rotation;
+            res.rotSpeed = rotationSpeed;
             res.visual = visual;
             res.visual.Color = color;
             res.alpha = 1;
@@ -103,27 +103,27 @@ namespace Gravity
             return res;
         }
 
-        public static Fragment New(TechniquePool.PoolQuad visual, Color color, float theta, float z_layering, float zParamInf, float zParamMin, float zParamSup, float omega)
+        public static Fragment New(TechniquePool.PoolQuad visual, Color color, float rotation, float rotationSpeed, float alpha, float minAlpha, float maxAlpha, float pulsateSpeed)
         {
-            var res = New(visual, color, theta, z_layering);
-            res.minAlpha = zParamMin;
-            res.maxAlpha = zParamSup;
-            res.pulsateSpeed = omega;
-            res.alpha = zParamInf;
+            var res = New(visual, color, rotation, rotationSpeed);
+            res.minAlpha = minAlpha;
+            res.maxAlpha = maxAlpha;
+            res.pulsateSpeed = pulsateSpeed;
+            res.alpha = alpha;
 
 
             return res;
         }
 
-        public static Fragment New(TechniquePool.PoolQuad visual, Color color, float theta, float z_layering, float zParamInf, float zParamMin, float zParamSup, float omega,
-            Vector2 dx0, Vector2 dy0, float critPercent, float expPower, float expFactor)
+        public static Fragment New(TechniquePool.PoolQuad visual, Color color, float rotation, float rotationSpeed, float alpha, float minAlpha, float maxAlpha, float pulsateSpeed,
+            Vector2 position, Vector2 velocity, float scale, float scaleIncrement, float selfDestructRate)
         {
-            var res = New(visual, color, theta, z_layering, zParamInf, zParamMin, zParamSup, omega);
-            res.position = dx0;
-            res.velocity = dy0;
-            res.scale = critPercent;
-            res.scaleIncrement = expPower;
-            res.selfDestructRate = expFactor;
+            var res = New(visual, color, rotation, rotationSpeed, alpha, minAlpha, maxAlpha, pulsateSpeed);
+            res.position = position;
+            res.velocity = velocity;
+            res.scale = scale;
+            res.scaleIncrement = scaleIncrement;
+            res.selfDestructRate = selfDestructRate;
 
             return res;
         }

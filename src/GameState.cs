@@ -30,9 +30,9 @@ namespace Gravity {
                 return;
             }
             if (a is Playertoid) {
-                var momentum = (a.Mass * a.Velocity + b.Mass * b.Velocity) / (a.Mass + b.Mass);
+                var centerVelocity = (a.Mass * a.Velocity + b.Mass * b.Velocity) / (a.Mass + b.Mass);
                 var position = (a.Mass * a.Position + b.Mass * b.Position) / (a.Mass + b.Mass);
-                float collisionEnergy = (a.Mass * (a.Velocity - momentum).LengthSquared() + b.Mass * (b.Velocity - momentum).LengthSquared()) / 
+                float collisionEnergy = (a.Mass * (a.Velocity - centerVelocity).LengthSquared() + b.Mass * (b.Velocity - centerVelocity).LengthSquared()) / 
                     (Player.Mass * CosmosCamera.Radius * CosmosCamera.Radius);
 
                 if (collisionEnergy > 5e-3f) {

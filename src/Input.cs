@@ -1,21 +1,20 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
-using Captain = Microsoft.Xna.Framework.Input;
 
 namespace Gravity
 {
     public class Input
     {
-        public EdgeDetector<Captain.KeyboardState> Keyboard;
-        public EdgeDetector<Captain.MouseState> Mouse;
-        public EdgeDetector<Captain.GamePadState> GamePad;
+        public EdgeDetector<Microsoft.Xna.Framework.Input.KeyboardState> Keyboard;
+        public EdgeDetector<Microsoft.Xna.Framework.Input.MouseState> Mouse;
+        public EdgeDetector<Microsoft.Xna.Framework.Input.GamePadState> GamePad;
 
         public void Update()
         {
-            Keyboard.Update(Captain.Keyboard.GetState());
-            Mouse.Update(Captain.Mouse.GetState());
-            GamePad.Update(Captain.GamePad.GetState(PlayerIndex.One));
+            Keyboard.Update(Microsoft.Xna.Framework.Input.Keyboard.GetState());
+            Mouse.Update(Microsoft.Xna.Framework.Input.Mouse.GetState());
+            GamePad.Update(Microsoft.Xna.Framework.Input.GamePad.GetState(PlayerIndex.One));
         }
     }
 }

@@ -68,8 +68,8 @@ namespace Gravity
             if (Tweak.DebugMode != 0)
             {
                 GamePadState state = input.GamePad.State;
-                float right = state.Triggers.Left;
-                Tweak.HackZoomFactor = (float) System.Math.Pow(2, 5 * right);
+                float leftTrigger = state.Triggers.Left;
+                Tweak.HackZoomFactor = (float) System.Math.Pow(2, 5 * leftTrigger);
             }
 
             if (GamePad.GetCapabilities(PlayerIndex.One).IsConnected)
@@ -123,8 +123,8 @@ namespace Gravity
                 float theta0 = (float)Math.Atan2(direction.Y, direction.X);
                 float r = direction.Length();
                 float theta = theta0 + GameState.RandRange(-Tweak.EjectSpread, Tweak.EjectSpread);
-                Vector2 uncoordinatedLou = r * new Vector2((float)Math.Cos(theta), (float)Math.Sin(theta));
-                p.Propel(Tweak.EjectStrength * uncoordinatedLou * p.Size, Tweak.EjectProportion);
+                Vector2 ejectDirection = r * new Vector2((float)Math.Cos(theta), (float)Math.Sin(theta));
+                p.Propel(Tweak.EjectStrength * ejectDirection * p.Size, Tweak.EjectProportion);
             }
         }
 

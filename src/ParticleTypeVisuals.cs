@@ -26,8 +26,8 @@ namespace Gravity
                 particle.AddObject(Fragment.New(
                     pool.Acquire(),
                     new Color(off_white, off_white, off_white, 1),
-                    theta: GameState.RandRange(0, (float)Math.PI * 2),
-                    z_layering: GameState.RandRange(-1f, 1f))
+                    rotation: GameState.RandRange(0, (float)Math.PI * 2),
+                    rotationSpeed: GameState.RandRange(-1f, 1f))
                     );
             },
             DrawSize = 1.4f,
@@ -42,84 +42,84 @@ namespace Gravity
         {
             Init = particle =>
             {
-                Func<float> zlayer = () => GameState.RandRange(-0.6f, 0.6f);
+                Func<float> spin = () => GameState.RandRange(-0.6f, 0.6f);
 
                 particle.AddObject(Fragment.New(Techniques.StarGlowParticles.Acquire(),  Color.White,
-                                                        theta: GameState.RandRange(0, (float)Math.PI * 2),
-                                                        z_layering: zlayer(),
-                                                        zParamInf:   GameState.RandRange(0.5f, 0.8f),
-                                                        zParamMin:   0.5f,
-                                                        zParamSup:   0.8f,
-                                                        omega:       0.6f));
+                                                        rotation: GameState.RandRange(0, (float)Math.PI * 2),
+                                                        rotationSpeed: spin(),
+                                                        alpha:   GameState.RandRange(0.5f, 0.8f),
+                                                        minAlpha:   0.5f,
+                                                        maxAlpha:   0.8f,
+                                                        pulsateSpeed:       0.6f));
 
 
                 particle.AddObject(Fragment.New(Techniques.StarBaseParticles.Acquire(),  Color.White,
-                                                        theta: GameState.RandRange(0, (float)Math.PI * 2),
-                                                        z_layering: zlayer(),
-                                                        zParamInf:   GameState.RandRange(0.5f, 0.8f),
-                                                        zParamMin:   0.5f,
-                                                        zParamSup:   0.8f,
-                                                        omega: 2));
+                                                        rotation: GameState.RandRange(0, (float)Math.PI * 2),
+                                                        rotationSpeed: spin(),
+                                                        alpha:   GameState.RandRange(0.5f, 0.8f),
+                                                        minAlpha:   0.5f,
+                                                        maxAlpha:   0.8f,
+                                                        pulsateSpeed: 2));
 
                 particle.AddObject(Fragment.New(Techniques.StarPlasmaParticles.Acquire(), Color.White,
-                                                        theta: GameState.RandRange(0, (float)Math.PI * 2),
-                                                        z_layering: 0));
+                                                        rotation: GameState.RandRange(0, (float)Math.PI * 2),
+                                                        rotationSpeed: 0));
 
                 particle.AddObject(Fragment.New(Techniques.StarDarkSpotsParticles.Acquire(),  Color.White,
-                                                        theta: GameState.RandRange(0, (float)Math.PI * 2),
-                                                        z_layering: zlayer(),
-                                                        zParamInf:   GameState.RandRange(0.1f, 0.9f),
-                                                        zParamMin:   0.1f,
-                                                        zParamSup:   0.9f,
-                                                        omega:       0.8f));
+                                                        rotation: GameState.RandRange(0, (float)Math.PI * 2),
+                                                        rotationSpeed: spin(),
+                                                        alpha:   GameState.RandRange(0.1f, 0.9f),
+                                                        minAlpha:   0.1f,
+                                                        maxAlpha:   0.9f,
+                                                        pulsateSpeed:       0.8f));
 
                 particle.AddObject(Fragment.New(Techniques.StarGlowSpotsParticles.Acquire(),  Color.White,
-                                                        theta: GameState.RandRange(0, (float)Math.PI * 2),
-                                                        z_layering: zlayer(),
-                                                        zParamInf:   GameState.RandRange(0.1f, 0.9f),
-                                                        zParamMin:   0.1f,
-                                                        zParamSup:   0.9f,
-                                                        omega:       0.9f));
+                                                        rotation: GameState.RandRange(0, (float)Math.PI * 2),
+                                                        rotationSpeed: spin(),
+                                                        alpha:   GameState.RandRange(0.1f, 0.9f),
+                                                        minAlpha:   0.1f,
+                                                        maxAlpha:   0.9f,
+                                                        pulsateSpeed:       0.9f));
 
                 particle.AddObject(Fragment.New(Techniques.StarAccents1Particles.Acquire(),  Color.White,
-                                                        theta: GameState.RandRange(0, (float)Math.PI * 2),
-                                                        z_layering: zlayer(),
-                                                        zParamInf:   GameState.RandRange(0.1f, 0.9f),
-                                                        zParamMin:   0.1f,
-                                                        zParamSup:   0.9f,
-                                                        omega:       0.6f));
+                                                        rotation: GameState.RandRange(0, (float)Math.PI * 2),
+                                                        rotationSpeed: spin(),
+                                                        alpha:   GameState.RandRange(0.1f, 0.9f),
+                                                        minAlpha:   0.1f,
+                                                        maxAlpha:   0.9f,
+                                                        pulsateSpeed:       0.6f));
 
                 particle.AddObject(Fragment.New(Techniques.StarAccents2Particles.Acquire(),  Color.White,
-                                                        theta: GameState.RandRange(0, (float)Math.PI * 2),
-                                                        z_layering: zlayer(),
-                                                        zParamInf:   GameState.RandRange(0.1f, 0.9f),
-                                                        zParamMin:   0.1f,
-                                                        zParamSup:   0.9f,
-                                                        omega:       0.5f));
+                                                        rotation: GameState.RandRange(0, (float)Math.PI * 2),
+                                                        rotationSpeed: spin(),
+                                                        alpha:   GameState.RandRange(0.1f, 0.9f),
+                                                        minAlpha:   0.1f,
+                                                        maxAlpha:   0.9f,
+                                                        pulsateSpeed:       0.5f));
 
                 particle.AddObject(Fragment.New(Techniques.StarSpot1Particles.Acquire(),  Color.White,
-                                                        theta: GameState.RandRange(0, (float)Math.PI * 2),
-                                                        z_layering: GameState.RandRange(-0.2f, 0.2f),
-                                                        zParamInf:   GameState.RandRange(0.2f, 0.9f),
-                                                        zParamMin:   0.2f,
-                                                        zParamSup:   0.9f,
-                                                        omega:       1.5f));
+                                                        rotation: GameState.RandRange(0, (float)Math.PI * 2),
+                                                        rotationSpeed: GameState.RandRange(-0.2f, 0.2f),
+                                                        alpha:   GameState.RandRange(0.2f, 0.9f),
+                                                        minAlpha:   0.2f,
+                                                        maxAlpha:   0.9f,
+                                                        pulsateSpeed:       1.5f));
 
                 particle.AddObject(Fragment.New(Techniques.StarSpot2Particles.Acquire(),  Color.White,
-                                                        theta: GameState.RandRange(0, (float)Math.PI * 2),
-                                                        z_layering: GameState.RandRange(-0.2f, 0.2f),
-                                                        zParamInf:   GameState.RandRange(0.1f, 0.8f),
-                                                        zParamMin:   0.1f,
-                                                        zParamSup:   0.8f,
-                                                        omega:       1.2f));
+                                                        rotation: GameState.RandRange(0, (float)Math.PI * 2),
+                                                        rotationSpeed: GameState.RandRange(-0.2f, 0.2f),
+                                                        alpha:   GameState.RandRange(0.1f, 0.8f),
+                                                        minAlpha:   0.1f,
+                                                        maxAlpha:   0.8f,
+                                                        pulsateSpeed:       1.2f));
 
                 particle.AddObject(Fragment.New(Techniques.StarSpot3Particles.Acquire(),  Color.White,
-                                                        theta: GameState.RandRange(0, (float)Math.PI * 2),
-                                                        z_layering: GameState.RandRange(-0.2f, 0.2f),
-                                                        zParamInf:   GameState.RandRange(0.1f, 0.8f),
-                                                        zParamMin:   0.1f,
-                                                        zParamSup:   0.8f,
-                                                        omega:       1.3f));
+                                                        rotation: GameState.RandRange(0, (float)Math.PI * 2),
+                                                        rotationSpeed: GameState.RandRange(-0.2f, 0.2f),
+                                                        alpha:   GameState.RandRange(0.1f, 0.8f),
+                                                        minAlpha:   0.1f,
+                                                        maxAlpha:   0.8f,
+                                                        pulsateSpeed:       1.3f));
 
                 particle.AddObject(new FlareGenerator());
 
@@ -171,17 +171,17 @@ namespace Gravity
                     var v = GameState.Choose(-1f, 1f);
 
                     particle.AddObject(Fragment.New(Techniques.PlanetBaseParticles.Acquire(), new Color(colorBase),
-                            theta: GameState.RandRange(0, (float)Math.PI * 2), z_layering: 0.2f * v));
+                            rotation: GameState.RandRange(0, (float)Math.PI * 2), rotationSpeed: 0.2f * v));
 
                     particle.AddObject(Fragment.New(Techniques.PlanetClouds1Particles.Acquire(), new Color(colorCloud1),
-                            theta: GameState.RandRange(0, (float)Math.PI * 2), z_layering: 0.4f * v));
+                            rotation: GameState.RandRange(0, (float)Math.PI * 2), rotationSpeed: 0.4f * v));
 
                     particle.AddObject(Fragment.New(Techniques.PlanetClouds2Particles.Acquire(), new Color(colorCloud2),
-                            theta: GameState.RandRange(0, (float)Math.PI * 2), z_layering: 0.5f * v,
-                            zParamInf: 0.35f, zParamMin: 0, zParamSup: 1, omega: 0));
+                            rotation: GameState.RandRange(0, (float)Math.PI * 2), rotationSpeed: 0.5f * v,
+                            alpha: 0.35f, minAlpha: 0, maxAlpha: 1, pulsateSpeed: 0));
 
                     particle.AddObject(Fragment.New(Techniques.PlanetShadowParticles.Acquire(), Color.Black,
-                            theta: 0, z_layering: 0));
+                            rotation: 0, rotationSpeed: 0));
                 },
                 DrawSize = 1.2f,
                 DrawMaxSize = 1
@@ -271,11 +271,11 @@ namespace Gravity
             Init = particle =>
             {
                 particle.AddObject(Fragment.New(Techniques.BlackHoleBaseParticles.Acquire(), Color.DarkGray,
-                        theta: 0, z_layering: -8.5f));
+                        rotation: 0, rotationSpeed: -8.5f));
                 particle.AddObject(Fragment.New(Techniques.BlackHoleMainParticles.Acquire(), Color.White,
-                        theta: 0, z_layering: -0.9f));
+                        rotation: 0, rotationSpeed: -0.9f));
                 particle.AddObject(Fragment.New(Techniques.BlackHoleCloudsParticles.Acquire(), Color.White,
-                        theta: 0, z_layering: -0.6f));
+                        rotation: 0, rotationSpeed: -0.6f));
          
             },
             DrawSize = 2.2f,
@@ -295,8 +295,8 @@ namespace Gravity
 
                 particle.AddObject(Fragment.New(Techniques.SolarGasParticles.Acquire(), 
                     new Color(1f, orange, red, 1),
-                    theta: GameState.RandRange(0, (float)Math.PI * 2),
-                    z_layering:  GameState.RandRange(-20, 20)));
+                    rotation: GameState.RandRange(0, (float)Math.PI * 2),
+                    rotationSpeed:  GameState.RandRange(-20, 20)));
             },
             DrawSize = 1,
             DrawMaxSize = 1
@@ -353,17 +353,17 @@ namespace Gravity
                 if (GameState.RandRange(0f, 1f) > 0.93f)
                 {
                     var flare = Fragment.New(Techniques.SolarFlareParticles.Acquire(), Color.White,
-                        theta: GameState.RandRange(0, (float)Math.PI * 2),
-                        z_layering: GameState.RandRange(-0.1f,0.1f),
-                        zParamInf: 0,
-                        zParamMin: 0,
-                        zParamSup: 0.8f,
-                        omega: 5,
-                        dx0: 0.5f * GameState.RandRadial(),
-                        dy0: 0.5f * GameState.RandRadial(),
-                        critPercent: GameState.RandRange(0.1f, 0.3f),
-                        expPower: 1.001f,
-                        expFactor: -1
+                        rotation: GameState.RandRange(0, (float)Math.PI * 2),
+                        rotationSpeed: GameState.RandRange(-0.1f,0.1f),
+                        alpha: 0,
+                        minAlpha: 0,
+                        maxAlpha: 0.8f,
+                        pulsateSpeed: 5,
+                        position: 0.5f * GameState.RandRadial(),
+                        velocity: 0.5f * GameState.RandRadial(),
+                        scale: GameState.RandRange(0.1f, 0.3f),
+                        scaleIncrement: 1.001f,
+                        selfDestructRate: -1
                     );
                     Flares.Add(flare);
                 }

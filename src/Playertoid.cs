@@ -155,7 +155,7 @@ namespace Gravity
         public override void Draw(IRender renderContext)
         {
             Matrix storedMatrix = renderContext.WorldMatrix;
-            float theta = renderContext.Alpha;
+            float oldAlpha = renderContext.Alpha;
             if (invisible)
                 renderContext.Alpha = 0f;
             // Draw core.
@@ -183,7 +183,7 @@ namespace Gravity
                     storedMatrix;
                 renderContext.Draw(localWisp.Visual.Draw);
             }
-            renderContext.Alpha = theta;
+            renderContext.Alpha = oldAlpha;
             renderContext.WorldMatrix = storedMatrix;
         }
 
@@ -357,8 +357,8 @@ namespace Gravity
             // Separate the added fuel
             if (fuel > 1f)
             {
-                float uff = fuel - 1;
-                float diff = uff * (1f - (float)Math.Pow(1f - Tweak.PlayerOverdrive, dt));
+                float excessFuel = fuel - 1;
+                float diff = excessFuel * (1f - (float)Math.Pow(1f - Tweak.PlayerOverdrive, dt));
                 odr = diff;
                 fuel -= diff;
             }
@@ -439,9 +439,9 @@ namespace Gravity
                     thrusterFXPutter = null; 
                 }
             }
-            float odravoid = 1 + Tweak.PlayerOverdriveBonus * odr;
+            float overdriveBonus = 1 + Tweak.PlayerOverdriveBonus * odr;
 
-            frame.Velocity += dt * Tweak.ThrusterStrength * odravoid * Size * thrust;
+            frame.Velocity += dt * Tweak.ThrusterStrength * overdriveBonus * Size * thrust;
 
             for(int i = 0; i < wisps.Count; i++)
             {

@@ -35,11 +35,11 @@ namespace Gravity {
 			static Vector3 defaultBottomLeft  = new Vector3( -1.0f,-1.0f, 0.0f );
 			static Vector3 defaultBottomRight = new Vector3(  1.0f,-1.0f, 0.0f );
 			public void Bake(Matrix m, float layer) {
-				Vector3 V4 = new Vector3(0.0f, 0.0f, layer);
-				VertexTopLeft = Vector3.Transform(defaultTopLeft, m) + V4;
-				VertexTopRight = Vector3.Transform(defaultTopRight, m) + V4;
-				VertexBottomLeft = Vector3.Transform(defaultBottomLeft, m) + V4;
-				VertexBottomRight = Vector3.Transform(defaultBottomRight, m) + V4;
+				Vector3 layerOffset = new Vector3(0.0f, 0.0f, layer);
+				VertexTopLeft = Vector3.Transform(defaultTopLeft, m) + layerOffset;
+				VertexTopRight = Vector3.Transform(defaultTopRight, m) + layerOffset;
+				VertexBottomLeft = Vector3.Transform(defaultBottomLeft, m) + layerOffset;
+				VertexBottomRight = Vector3.Transform(defaultBottomRight, m) + layerOffset;
 			}
 			public void Destroy() {
 				if (Pool != null) {

@@ -153,7 +153,7 @@ namespace Gravity
         {
             if (this.Size < sizeRatio * GameState.Player.Size)
             {
-                // Transport ifSmallered
+                // Transport ifSmall
                 var tx = new Transportation(this.Size, this.Position, this.Velocity);
                 foreach (IParticle p in ifSmall.InstantiateAndTransport(tx))
                 {

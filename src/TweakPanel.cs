@@ -30,11 +30,11 @@ namespace Gravity
 
         void ScanTweaks()
         {
-            Type typehole = new Tweak().GetType();
-            MemberInfo[] fields = typehole.FindMembers(MemberTypes.Field, BindingFlags.Public | BindingFlags.Static, null, null);
+            Type tweakType = new Tweak().GetType();
+            MemberInfo[] fields = tweakType.FindMembers(MemberTypes.Field, BindingFlags.Public | BindingFlags.Static, null, null);
             foreach (var member in fields)
             {
-                FieldInfo fieldinfo = typehole.GetField(member.Name);
+                FieldInfo fieldinfo = tweakType.GetField(member.Name);
                 if (fieldinfo.FieldType.FullName == "System.Single")
                 {
                     string label = fieldinfo.Name;
@@ -64,24 +64,24 @@ namespace Gravity
 
         void AddPanel(string label, string value, Action<string> setter)
         {
-            int left = this.bottom;
+            int top = this.bottom;
             this.bottom += 30;
 
             Label labelItem = new Label();
             labelItem.Text = label;
-            labelItem.Top = left;
+            labelItem.Top = top;
             labelItem.Left = 0;
             this.mainPanel.Controls.Add(labelItem);
 
             TextBox entry = new TextBox();
             entry.Text = value;
-            entry.Top = left;
+            entry.Top = top;
             entry.Left = 100;
             this.mainPanel.Controls.Add(entry);
 
             Button ok = new Button();
             ok.Text = "OK";
-            ok.Top = left;
+            ok.Top = top;
             ok.Left = 200;
             ok.Click += delegate(object sender, EventArgs args)
             {

@@ -64,7 +64,7 @@ namespace Framework.Structures {
 
 			Condition (2) guarantees that one end of the ray will be within 
 			the rectangle. This canbe seen if you play around with tha numbers.
-			Think asymptotic as you go from $RayLengthManangmentAL_002$ to TinyRay.
+			Think asymptotic as you go from a long ray to a tiny ray.
 			I included condition (2) for speed,the filter at the top 
 			weeds out the obvious and anything not covered by these two conditions
 			will be identified by the square root test.
@@ -75,8 +75,8 @@ namespace Framework.Structures {
 			if (circleCenter.Y <= halfDim.Y) return true; // In Circle
 
 			// Condition 2
-			float cornerDistance_sq = (halfDim - circleCenter).Length();
-			return cornerDistance_sq <= radius;
+			float cornerDistance = (halfDim - circleCenter).Length();
+			return cornerDistance <= radius;
 		}
    
     };

@@ -21,9 +21,9 @@ namespace Framework.Widgets {
 
             BoundingRect backgroundBounds = default(BoundingRect);
 
-            Surface useService = null;
+            Surface innerSurface = null;
 
-            mBorder = Surface.CreateSurface(backgroundBounds, kBorderWidth, out useService);
+            mBorder = Surface.CreateSurface(backgroundBounds, kBorderWidth, out innerSurface);
             AddObject(mBorder);
         }
     };

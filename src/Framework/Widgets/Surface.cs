@@ -6,7 +6,7 @@ namespace Framework.Widgets {
     public class Surface : Widget {
         protected Rectangle mShape;
 
-        public static Surface CreateSurface(BoundingRect parentBounds, float fBorderWidth, out Surface useService) {
+        public static Surface CreateSurface(BoundingRect parentBounds, float fBorderWidth, out Surface innerSurface) {
             Surface background = new Surface(parentBounds, Color.Silver);
 
             Vector2 innerMin = new Vector2(parentBounds.Min.X + fBorderWidth, parentBounds.Min.Y + fBorderWidth);
@@ -15,9 +15,9 @@ namespace Framework.Widgets {
             BoundingRect innerBounds = new BoundingRect(
                 Vector2.Zero,
                 innerMax - innerMin);
-            useService = new Surface(innerBounds, Color.Black);
-            useService.Transform = Matrix.CreateTranslation(Utils.MakeVector3(innerMin));
-            background.AddObject(useService);
+            innerSurface = new Surface(innerBounds, Color.Black);
+            innerSurface.Transform = Matrix.CreateTranslation(Utils.MakeVector3(innerMin));
+            background.AddObject(innerSurface);
             return background;
         }
 

@@ -314,7 +314,7 @@ namespace Gravity
                 GameState.MusicScript.ToStars();
             });
             ScaleSuite thirdPlanet = new ScaleSuite(0.5f, new RockSuite(massCursor, ParticleTypeVisuals.PlanetVisualStrategyStageThree()));
-            ScaleSuite soundBox = new ScaleSuite(0.5f, new RockSuite(massCursor, ParticleTypeVisuals.PlanetVisualStrategyStageThree()));
+            ScaleSuite ringCenter = new ScaleSuite(0.5f, new RockSuite(massCursor, ParticleTypeVisuals.PlanetVisualStrategyStageThree()));
             ScaleSuite satellites = new ScaleSuite(0.75f, new RockSuite(massCursor, ParticleTypeVisuals.PlanetVisualStrategyStageThree()));
             ScaleSuite holeSuite = new ScaleSuite(0.5f, new HoleSuite(massCursor));
             List<Suite> rings = new List<Suite>();
@@ -327,7 +327,7 @@ namespace Gravity
                 {
                     vert.Add(satellites);
                 }
-                rings1.Add(new ThunkSuite (new RingSuite(0.2f, 0.2f, soundBox, vert)));
+                rings1.Add(new ThunkSuite (new RingSuite(0.2f, 0.2f, ringCenter, vert)));
             }
             ThunkSuite r1 = new ThunkSuite( new ScaleSuite(0.75f, new RingSuite(0.1f, 0.3f, 
                 thirdPlanet,
@@ -400,7 +400,7 @@ namespace Gravity
                 GameState.MusicScript.ToCredits();
             });
             StarSuite thirdPlanet = new StarSuite(massCursor);
-            StarSuite soundBox = new StarSuite(massCursor);
+            StarSuite ringCenter = new StarSuite(massCursor);
             StarSuite satellites = new StarSuite(massCursor);
             HoleSuite holeSuite = new HoleSuite(massCursor);
             List<Suite> rings = new List<Suite>();
@@ -413,10 +413,10 @@ namespace Gravity
                 {
                     vert.Add(satellites);
                 }
-                rings1.Add(new ThunkSuite(new RingSuite(0.2f, 0.2f, soundBox, vert)));
+                rings1.Add(new ThunkSuite(new RingSuite(0.2f, 0.2f, ringCenter, vert)));
             }
             ThunkSuite r1 = new ThunkSuite(new ScaleSuite(0.75f, new RingSuite(0.1f, 0.3f,
-                soundBox,
+                ringCenter,
                 rings1)));
             for (int i = 0; i < 4; i++)
             {
