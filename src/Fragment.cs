@@ -36,7 +36,7 @@ namespace Gravity
         {
             get
             {
-                return 0.0000001f;
+                return Layers.Bottom;
             }
         }
 
@@ -57,7 +57,7 @@ namespace Gravity
             get
             {
                 var c = visual.Color;
-                return new Color(c.R, visual.Color.G, visual.Color.B, abase);
+                return new Color(c.R, c.G, c.B, abase);
             }
             set
             {

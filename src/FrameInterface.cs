@@ -580,10 +580,7 @@ namespace Gravity
                 var fl = f as FrameLeaf;
                 if (fl != null)
                 {
-                    if (particleP(fl.Particle))
-                        return true;
-                    else
-                        return false;
+                    return particleP(fl.Particle);
                 }
             }
             {

@@ -10,8 +10,7 @@ namespace Gravity {
         public Matrix2 DV;
         public static GField Zero { get { return new GField() { V = Vector2.Zero, DV = Matrix2.Zero }; } }
         public static GField Flat(Vector2 v) {
-            var retval = new GField() { V = v, DV = Matrix2.Zero };
-            return retval;
+            return new GField() { V = v, DV = Matrix2.Zero };
         }
         public static GField operator+(GField a, GField b) {
             GField retval = new GField();

@@ -87,9 +87,8 @@ namespace Gravity
                 eject = input.Mouse.Edge(m => m.RightButton == ButtonState.Pressed);
 
                 PresentationParameters pm = MainGame.Instance.GraphicsDevice.PresentationParameters;
-                MouseState state = input.Mouse.State;
-                direction = new Vector2(state.X / (float)pm.BackBufferWidth - 0.5f, 
-                                        input.Mouse.State.Y / (float)pm.BackBufferHeight - 0.5f);
+                direction = new Vector2(mouse.X / (float)pm.BackBufferWidth - 0.5f, 
+                                        mouse.Y / (float)pm.BackBufferHeight - 0.5f);
                 if (direction != Vector2.Zero)
                     direction.Normalize();
                 direction *= 4;
@@ -97,10 +96,9 @@ namespace Gravity
 
             if (Tweak.IdiotMode != 0)
             {
-                float r = 1;
                 float c = (float) System.Math.Cos(idiotTheta);
                 float s = (float) System.Math.Sin(idiotTheta);
-                direction = new Vector2(r * (c * direction.X - s * direction.Y), s * direction.X + c * direction.Y);
+                direction = new Vector2(c * direction.X - s * direction.Y, s * direction.X + c * direction.Y);
                 if (GameState.RandRange(0, 1) < 0.002f)
                 {
                     idiotTheta = GameState.RandRange(-MathHelper.TwoPi, MathHelper.TwoPi);

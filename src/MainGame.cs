@@ -105,12 +105,6 @@ namespace Gravity
 
             CurrentMode = new ControllerMapMode();
             MediaPlayer.Stop();
-
-            if (MediaPlayer.State == MediaState.Stopped)
-            {
-                int junk = 0;
-                junk++;
-            }
         }
 
         /// <summary>

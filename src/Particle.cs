@@ -192,7 +192,7 @@ namespace Gravity
             ret.visual = ParticleVisualStrategy.New(ParticleTypeVisuals.SolarGasVisualStrategy);
             ret.SetFlag(ObjectFlags.NoInternalDraw);
             ParticleTypeVisuals.SolarGasVisualStrategy.Init(ret);
-            ret.rot = GameState.RandRange(0,6.2831855f);
+            ret.rot = GameState.RandRange(0, MathHelper.TwoPi);
             ret.rotInc = GameState.RandRange(-1, 1);
             return ret;
         }
@@ -388,7 +388,7 @@ namespace Gravity
 
         public override IEnumerable<IParticle> Instantiate()
         {
-            yield return CloudParticle.New(new InertialFrame(Vector2.Zero, Vector2.Zero), this.Mass, 1, GameState.RandRange(0,6.2831855f));
+            yield return CloudParticle.New(new InertialFrame(Vector2.Zero, Vector2.Zero), this.Mass, 1, GameState.RandRange(0, MathHelper.TwoPi));
         }
     }
 
@@ -438,8 +438,7 @@ namespace Gravity
         private static Func<Suite, float> cv = s => s.Mass;
         public static float RingGalaxyTolerance(float satelliteSize, float holeSize, int numSatellites)
         {
-            float ret = (float)(Math.PI * 2 * (1 - satelliteSize) / (2 * numSatellites * holeSize));
-            return ret;
+            return (float)(Math.PI * 2 * (1 - satelliteSize) / (2 * numSatellites * holeSize));
         }
 
         public RingSuite(float centerSize, float satelliteSize, Suite center, List<Suite> satellites)
@@ -455,7 +454,7 @@ namespace Gravity
 
         public override IEnumerable<IParticle> Instantiate()
         {
-            float satelliteSpeed = (float)Math.Sqrt((double)(Tweak.G * ((this.centerSize * this.centerSize * this.center.Mass) + ((this.satellites.Count - 1) / (2f * this.satellites.Count)) * this.satelliteSize * this.satelliteSize * this.totalSatelliteMass)));
+            float satelliteSpeed = (float)Math.Sqrt(Tweak.G * ((this.centerSize * this.centerSize * this.center.Mass) + ((this.satellites.Count - 1) / (2f * this.satellites.Count)) * this.satelliteSize * this.satelliteSize * this.totalSatelliteMass));
             foreach (IParticle p in center.Instantiate())
             {
                 p.Transport(new Transportation(this.centerSize, Vector2.Zero, Vector2.Zero));
@@ -464,8 +463,8 @@ namespace Gravity
             for (int i = 0; i < satellites.Count; i++)
             {
                 float theta = (float)(2 * Math.PI) * i / satellites.Count;
-                float sint = (float)Math.Sin((double)theta);
-                float cost = (float)Math.Cos((double)theta);
+                float sint = (float)Math.Sin(theta);
+                float cost = (float)Math.Cos(theta);
                 Transportation t = new Transportation(this.satelliteSize, (1 - this.satelliteSize) * new Vector2(cost, sint), satelliteSpeed * new Vector2(-sint, cost));
                 foreach (IParticle p in satellites[i].Instantiate())
                 {

@@ -159,7 +159,7 @@ namespace Gravity
             if (invisible)
                 renderContext.Alpha = 0f;
             // Draw core.
-            fuelFrag.Scale = kHeartSizeMultiplier * (float)Math.Max(0.85f, Math.Sqrt(Math.Min(2, fuel * 1)))*heartbeatScale;
+            fuelFrag.Scale = kHeartSizeMultiplier * (float)Math.Max(0.85f, Math.Sqrt(Math.Min(2, fuel)))*heartbeatScale;
             fuelFrag.Color = new Color(new Vector4(Vector3.One * fuel,1));
             heartGlowFrag.Scale = fuelFrag.Scale;
             heartGlowFrag.Color = new Color(1f, 1, 1, heartGlow);

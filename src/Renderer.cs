@@ -69,7 +69,7 @@ namespace Gravity
             set
             {
                 layer = value;
-                if (layer > 0.9999f) layer = 0.9999f;
+                if (layer > Framework.Widgets.Layers.Max) layer = Framework.Widgets.Layers.Max;
             }
             get { return layer; }
         }

@@ -62,19 +62,15 @@ namespace Gravity {
 		}
 		private int GetListIndex( int index )
 		{
-			int listIndex = (index/kMaxPoolSize);
-			return listIndex;
+			return index/kMaxPoolSize;
 		}
 		private int GetInnerIndex( int index )
 		{
-			int innerIndex = (index % kMaxPoolSize);
-			return innerIndex;
+			return index % kMaxPoolSize;
 		}
 		public PoolQuad Acquire()
 		{
-			PoolQuad q = null;
-			int adjustedIndex = mMax;
-			int adjustedVerts = adjustedIndex * kVertsPerEntry;
+			int adjustedVerts = mMax * kVertsPerEntry;
 			
 			int listIndex = GetListIndex(adjustedVerts);
 
@@ -86,7 +82,7 @@ namespace Gravity {
 			var verts = mQuadListCollection[listIndex];
 			int innerIndex = GetInnerIndex(adjustedVerts);
 			
-			q = new PoolQuad( adjustedVerts, this );
+			PoolQuad q = new PoolQuad( adjustedVerts, this );
 			for (int i = 0; i < kVertsPerEntry; i++ ) { verts[innerIndex + i] = default(VertexPositionColorTexture); }
 			verts[ innerIndex + 0 ].TextureCoordinate = new Vector2( 0, 0 );
 			verts[ innerIndex + 1 ].TextureCoordinate = new Vector2( 1, 0 );
@@ -103,7 +99,7 @@ namespace Gravity {
 		public void Release( int index )
 		{
 			if (mMax <= 0 || index < 0) { throw new Exception(); }
-			int lastElement = (mMax - 1)*6;
+			int lastElement = (mMax - 1)*kVertsPerEntry;
 			
 			var lastListIndex = GetListIndex(lastElement);
 			var lastInnerIndex = GetInnerIndex(lastElement);

@@ -21,7 +21,7 @@ namespace Gravity
         #endregion
 
         #region Construction
-        static Factory<Thunk> Factory = new Factory<Thunk>(1, new Factory<Thunk>.ConstructorDelegate<Thunk>(delegate() { return new Thunk(); }));
+        static Factory<Thunk> Factory = new Factory<Thunk>(1, () => new Thunk());
         public static Thunk New(Suite suite, float scalar, InertialFrame rf, Action trigger)
         {
             Thunk thunk = Factory.Create();
@@ -124,7 +124,7 @@ namespace Gravity
     class SizeSwitchThunk : Thunk
     {
         #region Construction
-        static Factory<SizeSwitchThunk> Factory = new Factory<SizeSwitchThunk>(1, new Factory<SizeSwitchThunk>.ConstructorDelegate<SizeSwitchThunk>(delegate() { return new SizeSwitchThunk(); }));
+        static Factory<SizeSwitchThunk> Factory = new Factory<SizeSwitchThunk>(1, () => new SizeSwitchThunk());
         public new static SizeSwitchThunk New(float sizeSwitch, Suite ifBig, Suite ifSmall, float scalar, InertialFrame rf, Action trigger)
         {
             if (Math.Abs(ifBig.Mass - ifSmall.Mass) > 0.01f)

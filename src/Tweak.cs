@@ -15,7 +15,7 @@ namespace Gravity
         public static float ThrusterStrength = 80f;
         public static float EjectStrength = 30f;
         public static float EjectProportion = 0.125f;
-        public static float EjectSpread = 0.017453292f*1f;
+        public static float EjectSpread = 0.017453292f;
         public static float EjectEfficiency = 0.5f;
         public static float GamePadDeadZone = 0.1f;
 

@@ -30,7 +30,7 @@ namespace Gravity
 
         void ScanTweaks()
         {
-            Type tweakType = new Tweak().GetType();
+            Type tweakType = typeof(Tweak);
             MemberInfo[] fields = tweakType.FindMembers(MemberTypes.Field, BindingFlags.Public | BindingFlags.Static, null, null);
             foreach (var member in fields)
             {

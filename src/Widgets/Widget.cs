@@ -33,7 +33,7 @@ namespace Framework.Widgets
 
 		public override float Layer
 		{
-			get { return 0.0001f; }
+			get { return Layers.Next; }
 		}
 
 		public override ObjectDelegate AddObjectFunc
@@ -94,9 +94,7 @@ namespace Framework.Widgets
 			vInternalCursorPosition.X = vInternalCursorPosition.X / ( worldMax.Translation.X - worldMin.Translation.X );
 			vInternalCursorPosition.Y = vInternalCursorPosition.Y / ( worldMax.Translation.Y - worldMin.Translation.Y );
 			
-			bool b = HasFocusInternal( vInternalCursorPosition, vFocusObjects );
-
-			return b;
+			return HasFocusInternal( vInternalCursorPosition, vFocusObjects );
 		}
 
 		public override void Draw( IRender renderContext )

@@ -13,7 +13,7 @@ namespace Framework.Widgets
 
 		public override float Layer
 		{
-			get { return 0.000001f; }
+			get { return Layers.Middle; }
 		}
 
 		public override ObjectDelegate AddObjectFunc

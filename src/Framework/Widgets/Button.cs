@@ -18,7 +18,7 @@ namespace Framework.Widgets
             set { mShape.Color = value; }
         }
 
-        public override float Layer { get { return 0.00001f; } }
+        public override float Layer { get { return Layers.Top; } }
 
         public Button()
         {

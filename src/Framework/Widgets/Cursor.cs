@@ -14,7 +14,7 @@ namespace Framework.Widgets
 		{
 			get
 			{
-				return 0.9999f;
+				return Layers.Max;
 			}
 		}
 

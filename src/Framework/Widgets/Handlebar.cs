@@ -14,7 +14,7 @@ namespace Framework.Widgets {
 
 
         public override float Layer {
-            get { return mDragging ? 0.9999f : 0.00001f; }
+            get { return mDragging ? Layers.Max : Layers.Top; }
         }
 
 

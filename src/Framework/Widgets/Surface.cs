@@ -35,7 +35,7 @@ namespace Framework.Widgets {
             return false;
         }
         public override float Layer {
-            get { return 1e-07f; }
+            get { return Layers.Bottom; }
         }
     };
 }

@@ -15,7 +15,7 @@ namespace Framework.Widgets {
         public bool Minimized;
 
         public override float Layer {
-            get { return Minimized ? -1000.0f : Layers.Next; }
+            get { return Minimized ? Layers.Hidden : Layers.Next; }
         }
 
         public string Name {
@@ -151,8 +151,8 @@ namespace Framework.Widgets {
             float worldWidth = Bounds.Max.X - Bounds.Min.X;
             float worldHeight = Bounds.Max.Y - Bounds.Min.Y;
 
-            Vector2 rel_localViewport_Min = new Vector2(pixelDist_localViewport_Min.X / (float)localViewport.Width, pixelDist_localViewport_Min.Y / (float)localViewport.Height);
-            Vector2 rel_localViewport_Max = new Vector2(pixelDist_localViewport_Max.X / (float)localViewport.Width, pixelDist_localViewport_Max.Y / (float)localViewport.Height);
+            Vector2 rel_localViewport_Min = new Vector2(pixelDist_localViewport_Min.X / localViewport.Width, pixelDist_localViewport_Min.Y / localViewport.Height);
+            Vector2 rel_localViewport_Max = new Vector2(pixelDist_localViewport_Max.X / localViewport.Width, pixelDist_localViewport_Max.Y / localViewport.Height);
 
 
             Vector2 displacementAuth_localViewport_Min = new Vector2(rel_localViewport_Min.X * worldWidth, rel_localViewport_Min.Y * worldHeight);
@@ -182,19 +182,15 @@ namespace Framework.Widgets {
                 Matrix saveTransform = Transform;
 
                 //scale the matrix side by side
-                Matrix mtxScale = Utils.CreateScaleMatrix((float)saveViewport.Width / (float)localViewport.Width);
+                Matrix mtxScale = Utils.CreateScaleMatrix((float)saveViewport.Width / localViewport.Width);
                 Matrix mtxScale2 = Utils.CreateScaleMatrix(Bounds.Max.X - Bounds.Min.X);
                 Transform = mtxScale * mtxScale2 * Transform;
 
 
-                Matrix saveWorldMatrix2 = renderContext.WorldMatrix;
-
-                Matrix localWorldMatrix = saveWorldMatrix2;
+                Matrix localWorldMatrix = renderContext.WorldMatrix;
                 localWorldMatrix.Translation = Vector3.Zero;
 
                 renderContext.WorldMatrix = localWorldMatrix;
-
-                Vector3 testTransform = Vector3.Transform(Vector3.Zero, Transform * renderContext.WorldMatrix);
 
                 base.Draw(renderContext);
 

@@ -108,7 +108,7 @@ namespace Framework.Widgets
 
             set
             {
-			    for ( int i = 1; i < 48; ++i )
+			    for ( int i = 1; i < SPHERE_FIDELITY; ++i )
 			    {
 				    mVertices[ i ].Color = value;
 			    }

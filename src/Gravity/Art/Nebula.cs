@@ -522,7 +522,7 @@ namespace Gravity
 
 		private Wisp SpawnWisp(float scale, SpaceBackdrop backdrop)
 		{
-			float bound = 1 * scale;
+			float bound = scale;
 
 			return new Wisp(scale, GameState.RandRange(0, 2 * (float)Math.PI),
 				GameState.RandRange(distanceMin, distanceMax),

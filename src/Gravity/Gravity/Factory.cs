@@ -42,12 +42,9 @@ namespace Gravity
 
 		public T Create()
 		{
-			int tmp;
-
 			if(Cursor >= Pool.Count)
 			{
-				tmp = Math.Max(1, Pool.Capacity * 2);
-				Resize(tmp);
+				Resize(Math.Max(1, Pool.Capacity * 2));
 			}
 
 			var res = Pool[Cursor];

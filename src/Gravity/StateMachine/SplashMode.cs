@@ -147,7 +147,7 @@ namespace Gravity
 					new Rectangle(xoffset + quarteroffset, quarteroffset,
 						view.Height / 2, view.Height / 2),
 					new Color(255, 255, 255,
-						(byte)((float)byte.MaxValue * pauseDim * dim * fadeout)));
+						(byte)(byte.MaxValue * pauseDim * dim * fadeout)));
 			}
 
 			spriteBatch.End();
